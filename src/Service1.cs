@@ -221,6 +221,10 @@ namespace RENVENO
                 // written out.
                 structureId = sizeValue == "MAX" ? 1 : sizeValue == "NOR" ? 0 : -1;
 
+                // An empty or missing counter label falls back to "Guichet " plus the display
+                // id, while stationlabel keeps the raw value.
+                string targetLocationLabel = !string.IsNullOrEmpty(stationLabel) ? stationLabel : "Guichet " + displayId;
+
                 string existingFilePath =copy_path+"/DISPLAY_"+ displayId + ".xml";
                 string existingXmlContent = null;
 
@@ -246,7 +250,7 @@ namespace RENVENO
 
                         // A change is any difference in ticket, counter label or size; structureId
                         // is compared as text, so a stored "-1" matches an unknown size.
-                        hasChanged = existingTicket != ticket || existingStationLabel != stationLabel || existingStructureID != structureId.ToString();
+                        hasChanged = existingTicket != ticket || existingStationLabel != targetLocationLabel || existingStructureID != structureId.ToString();
                     }
                 }
                 else
@@ -263,9 +267,6 @@ namespace RENVENO
                     // the previous write even when the same ticket is called again. Example:
                     // display "7" with stored id "17" is rewritten with id "27".
                     currentId = currentId == 1 ? 2 : 1;
-                    // An empty or missing counter label falls back to "Guichet " plus the display
-                    // id, while stationlabel keeps the raw value.
-                    string targetLocationLabel = !string.IsNullOrEmpty(stationLabel) ? stationLabel : "Guichet " + displayId;
                     string finalId = currentId.ToString() + displayId;
 
                     XDocument newXmlDoc = new XDocument(
