@@ -69,10 +69,23 @@ namespace RENVENO
                 {
                     EventLog.WriteEntry("HTTP listener is disabled. Running ProcessAndSendFiles every 5 seconds...");
 
-                    await ProcessAndSendFiles();
-                    // Cancellation during the delay throws, which ends the task and surfaces from
-                    // Wait in OnStop.
-                    await Task.Delay(5000, cancellationToken);
+                    // A failed poll is logged and the next one runs after the delay.
+                    try
+                    {
+                        await ProcessAndSendFiles();
+                    }
+                    catch (Exception ex)
+                    {
+                        EventLog.WriteEntry("Error ProcessAndSendFiles: " + ex.Message, EventLogEntryType.Error);
+                    }
+                    // Cancellation during the delay ends it early, and the loop then exits.
+                    try
+                    {
+                        await Task.Delay(5000, cancellationToken);
+                    }
+                    catch (TaskCanceledException)
+                    {
+                    }
                 }
                 else
                 {
@@ -81,14 +94,25 @@ namespace RENVENO
                     HttpListener listener = new HttpListener();
                     // Only requests addressed to localhost on the configured port are accepted.
                     listener.Prefixes.Add("http://localhost:" + port_used + "/");
-                    listener.Start();
+                    try
+                    {
+                        listener.Start();
+                    }
+                    catch (Exception ex)
+                    {
+                        // Without the listener nothing is served, so the failure is logged and the
+                        // loop ends.
+                        EventLog.WriteEntry("Error starting HTTP listener: " + ex.Message, EventLogEntryType.Error);
+                        return;
+                    }
+                    // GetContextAsync does not watch the token, so cancellation stops the listener,
+                    // which ends a pending GetContextAsync.
+                    cancellationToken.Register(listener.Stop);
 
                     while (!cancellationToken.IsCancellationRequested && use_post)
                     {
                         try
                         {
-                            // GetContextAsync does not watch the token, so cancellation is only
-                            // noticed after the next request arrives.
                             HttpListenerContext context = await listener.GetContextAsync();
                             HttpListenerRequest request = context.Request;
                             HttpListenerResponse response = context.Response;
@@ -96,6 +120,10 @@ namespace RENVENO
                             EventLog.WriteEntry("Request received: " + request.Url.AbsolutePath);
 
                             await Basic(request, response);
+                        }
+                        catch (Exception) when (cancellationToken.IsCancellationRequested)
+                        {
+                            // The listener was stopped by the cancellation, which is no error.
                         }
                         catch (Exception ex)
                         {
@@ -175,19 +203,28 @@ namespace RENVENO
             {
                 EventLog.WriteEntry("Processing file: " + filePath);
 
-                string xmlContent;
-                using (StreamReader reader = new StreamReader(filePath, Encoding.UTF8))
+                // A failure on one file, such as malformed or half-written XML, is logged and the
+                // other files are still processed.
+                try
                 {
-                    xmlContent = await reader.ReadToEndAsync();
+                    string xmlContent;
+                    using (StreamReader reader = new StreamReader(filePath, Encoding.UTF8))
+                    {
+                        xmlContent = await reader.ReadToEndAsync();
+                    }
+
+                    XDocument xmlDoc = XDocument.Parse(xmlContent);
+                    // Only a root DISPLAY element is handled; files with another root are skipped.
+                    XElement displayElement = xmlDoc.Element("DISPLAY");
+
+                    if (displayElement != null)
+                    {
+                        await ProcessDisplayElement(displayElement);
+                    }
                 }
-
-                XDocument xmlDoc = XDocument.Parse(xmlContent);
-                // Only a root DISPLAY element is handled; files with another root are skipped.
-                XElement displayElement = xmlDoc.Element("DISPLAY");
-
-                if (displayElement != null)
+                catch (Exception ex)
                 {
-                    await ProcessDisplayElement(displayElement);
+                    EventLog.WriteEntry("Error processing file " + filePath + ": " + ex.Message, EventLogEntryType.Error);
                 }
             }
         }

@@ -25,14 +25,32 @@ namespace RENVENO.Tests
             foreach (string folder in new[] { "in", "out", "log" }) Directory.CreateDirectory(Path.Combine(dir, folder));
         }
 
-        [Fact]
-        public void StopsWhenItsLockFileProcessIsKilled()
+        // Once a display is written, the stop comes while the listener waits for a request, or
+        // during the delay between polls.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StopsWhenItsLockFileProcessIsKilled(bool usePost)
         {
-            StartService(usePost: false);
-            WaitFor(() => Logged("Running ProcessAndSendFiles") > 0);
-            Process.Start("kill", File.ReadAllText(Path.Combine(dir, "lock")).Trim()).WaitForExit();
-            Assert.True(service.WaitForExit(15000));
+            string display = Display("5", "C3", "Caisse 1", "MAX");
+            File.WriteAllText(Path.Combine(dir, "in", "display.xml"), display);
+            StartService(usePost);
+            if (usePost) Post(display);
+            WaitFor(() => Logged("Data saved to") > 0);
+            Stop();
             Assert.Equal(1, Logged("Service is stopping..."));
+            Assert.Equal(0, Logged("Error"));
+        }
+
+        [Fact]
+        public void PortInUseIsLoggedAndTheServiceStillStops()
+        {
+            TcpListener taken = new TcpListener(IPAddress.Loopback, port);
+            taken.Start();
+            StartService(usePost: true);
+            WaitFor(() => Logged("Error starting HTTP listener") > 0);
+            Stop();
+            taken.Stop();
         }
 
         [Fact]
@@ -52,6 +70,7 @@ namespace RENVENO.Tests
         {
             File.WriteAllText(Path.Combine(dir, "in", "display.xml"), Display("5", "C3", "Caisse 1", "MAX"));
             File.WriteAllText(Path.Combine(dir, "in", "other.xml"), "<other id=\"9\"/>");
+            File.WriteAllText(Path.Combine(dir, "in", "half.xml"), "<DISPLAY id=\"6\"><fields>");
             StartService(usePost: false);
             // The third poll starts once two whole passes are done.
             WaitFor(() => Logged("Running ProcessAndSendFiles") >= 3);
@@ -130,6 +149,14 @@ namespace RENVENO.Tests
                 new XElement("must_send_on_cloud", sendOnCloud)).Save(Path.Combine(dir, "data.xml"));
             service = Start("mono-service", $"--no-daemon -d:{dir} -l:{dir}/lock RENVENO.exe");
             service.BeginOutputReadLine();
+        }
+
+        // Kills the process in the lock file, which runs OnStop, and waits for a clean exit.
+        private void Stop()
+        {
+            Process.Start("kill", File.ReadAllText(Path.Combine(dir, "lock")).Trim()).WaitForExit();
+            Assert.True(service.WaitForExit(15000));
+            Assert.Equal(0, service.ExitCode);
         }
 
         private int StartCloud()
