@@ -138,8 +138,8 @@ namespace RENVENO
         
         private async Task Basic(HttpListenerRequest request, HttpListenerResponse response)
         {
-            // The content type must match this exact string; other methods or types get no body
-            // written here.
+            // The content type must match this exact string; other methods or types get an empty
+            // 400 answer.
             if (request.HttpMethod == "POST"  && request.ContentType == "application/xml; charset=UTF8")
             {
                 using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
@@ -191,6 +191,11 @@ namespace RENVENO
                         response.OutputStream.Close();
                     }
                 }
+            }
+            else
+            {
+                response.StatusCode = (int)HttpStatusCode.BadRequest;
+                response.Close();
             }
         }
 

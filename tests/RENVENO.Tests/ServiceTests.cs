@@ -105,10 +105,14 @@ namespace RENVENO.Tests
         }
 
         [Fact]
-        public void InvalidIdAndMalformedXmlWriteNothing()
+        public void InvalidIdMalformedXmlAndOtherRequestsWriteNothing()
         {
             StartService(usePost: true);
             Assert.Equal(Received, Post(Display("7/8", "A1", "Caisse 1", "MAX")));
+            HttpWebRequest get = WebRequest.CreateHttp("http://localhost:" + port + "/");
+            get.Timeout = 5000;
+            WebException refused = Assert.Throws<WebException>(() => get.GetResponse());
+            Assert.Equal(HttpStatusCode.BadRequest, ((HttpWebResponse)refused.Response).StatusCode);
             Assert.Equal(1, Logged("Invalid DISPLAY id: 7/8"));
             Assert.Equal("Error processing the XML data.", Post("<DISPLAY id=\"9\">"));
             Assert.Empty(Directory.GetFiles(Path.Combine(dir, "out"), "*", SearchOption.AllDirectories));
