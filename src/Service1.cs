@@ -291,8 +291,9 @@ namespace RENVENO
                         string existingStructureID = existingItem.Element("structureId")?.Value;
 
                         // A change is any difference in ticket, counter label or size; structureId
-                        // is compared as text, so a stored "-1" matches an unknown size.
-                        hasChanged = existingTicket != ticket || existingStationLabel != targetLocationLabel || existingStructureID != structureId.ToString();
+                        // is compared as text, so a stored "-1" matches an unknown size, and a
+                        // missing ticket is read back as an empty one.
+                        hasChanged = existingTicket != (ticket ?? "") || existingStationLabel != targetLocationLabel || existingStructureID != structureId.ToString();
                     }
                 }
                 else

@@ -92,6 +92,11 @@ namespace RENVENO.Tests
             Assert.Equal(1, Logged("Data saved to"));
             Post(Display("3", "B8", "", "NOR"));
             Assert.Equal("13", Written("3").Element("id").Value);
+            // A DISPLAY with no ticket is unchanged when posted again.
+            string noTicket = "<DISPLAY id=\"4\"><fields/><window><size>NOR</size></window></DISPLAY>";
+            Post(noTicket);
+            Post(noTicket);
+            Assert.Equal("24", Written("4").Element("id").Value);
         }
 
         [Fact]
