@@ -538,6 +538,8 @@ namespace RENVENO
             catch (Exception ex)
             {
                 Console.WriteLine("sendCommandToWebaccess catch error: " + ex.Message);
+                // An error answer, such as a refused login, is closed so its connection is released.
+                (ex as WebException)?.Response?.Close();
                 error = ex.Message;
             }
             return null;
