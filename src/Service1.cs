@@ -287,13 +287,13 @@ namespace RENVENO
                         // non-digit first character makes int.Parse throw and aborts this display.
                         currentId = int.Parse((existingItem?.Element("id")?.Value ?? "1").Substring(0, 1));
                         string existingTicket = existingItem.Element("ticket_number")?.Value;
-                        string existingStationLabel = existingItem.Element("targetLocationLabel")?.Value;
+                        string existingTargetLocationLabel = existingItem.Element("targetLocationLabel")?.Value;
                         string existingStructureID = existingItem.Element("structureId")?.Value;
 
                         // A change is any difference in ticket, counter label or size; structureId
                         // is compared as text, so a stored "-1" matches an unknown size, and a
                         // missing ticket is read back as an empty one.
-                        hasChanged = existingTicket != (ticket ?? "") || existingStationLabel != targetLocationLabel || existingStructureID != structureId.ToString();
+                        hasChanged = existingTicket != (ticket ?? "") || existingTargetLocationLabel != targetLocationLabel || existingStructureID != structureId.ToString();
                     }
                 }
                 else
