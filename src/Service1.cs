@@ -482,7 +482,7 @@ namespace RENVENO
                 string requestJson = JsonConvert.SerializeObject(new { command1 = login, command2 = pass });
                 using (StreamWriter writer = new StreamWriter(request.GetRequestStream()))
                 {
-                    writer.Write(requestJson.ToString()); // mandatory
+                    writer.Write(requestJson); // mandatory
                     writer.Flush();
                     writer.Close();
                     writer.Dispose();
@@ -492,15 +492,13 @@ namespace RENVENO
                 StreamReader reader = new StreamReader(responseStream, Encoding.UTF8);
                 string resString = reader.ReadToEnd();
                 reader.Close();
-                webApiToken result = new webApiToken();
                 // A null body or an unparsable response throws or yields null and ends with the
                 // "cannot get token" error or the caught message.
-                result = JsonConvert.DeserializeObject<webApiToken>(resString);
+                webApiToken result = JsonConvert.DeserializeObject<webApiToken>(resString);
                 if (result != null)
                 {
                     string webapiToken = result.Token;
-                    string webapiUri2 = webapiUri + "/genericCommand";
-                    request = WebRequest.Create(webapiUri2);
+                    request = WebRequest.Create(webapiUri + "/genericCommand");
                     request.ContentType = "application/json";
                     request.Headers[HttpRequestHeader.AcceptEncoding] = "UTF-8";
                     request.Headers[HttpRequestHeader.ContentEncoding] = "UTF-8";
@@ -510,7 +508,7 @@ namespace RENVENO
                     requestJson = JsonConvert.SerializeObject(tvtParams);
                     using (StreamWriter writer = new StreamWriter(request.GetRequestStream()))
                     {
-                        writer.Write(requestJson.ToString()); // mandatory
+                        writer.Write(requestJson); // mandatory
                         writer.Flush();
                         writer.Close();
                         writer.Dispose();
@@ -525,8 +523,7 @@ namespace RENVENO
                         // The answer arrives as a quoted JSON string, so surrounding quotes are
                         // stripped before deserialising.
                         resultJson = resultJson.Trim(new Char[] { '\"' });
-                        TVTAwesomiumParams finalResult = JsonConvert.DeserializeObject<TVTAwesomiumParams>(resultJson);
-                        return finalResult;
+                        return JsonConvert.DeserializeObject<TVTAwesomiumParams>(resultJson);
 
                     }
                 }
