@@ -285,7 +285,7 @@ namespace RENVENO
                         // The element id is a one-digit slot followed by the display id, so only
                         // its first character is read back; a missing id counts as slot 1. A
                         // non-digit first character makes int.Parse throw and aborts this display.
-                        currentId = int.Parse((existingItem?.Element("id")?.Value ?? "1").Substring(0, 1));
+                        currentId = int.Parse((existingItem.Element("id")?.Value ?? "1").Substring(0, 1));
                         string existingTicket = existingItem.Element("ticket_number")?.Value;
                         string existingTargetLocationLabel = existingItem.Element("targetLocationLabel")?.Value;
                         string existingStructureID = existingItem.Element("structureId")?.Value;
